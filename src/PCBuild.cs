@@ -27,5 +27,6 @@ public class PCBuild : AdsProviderBase
 	public override void ShowVideoAd()
 	{
 		Debug.Log("There will be shown video ad");
+		OnFinalizeAd();
 	}
 }
