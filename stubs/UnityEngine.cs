@@ -164,7 +164,6 @@ namespace UnityEngine
 			foreach (var b in Behaviours().Where(b => b.started).ToList()) b.Call("Update");
 			foreach (var c in calls.Where(c => c.due <= clock).OrderBy(c => c.due).ToList())
 			{
-				if (!scene.Contains(c.target.gameObject)) continue;
 				c.target.Call(c.method);
 				if (c.repeat > 0) c.due += c.repeat;
 				else calls.Remove(c);
