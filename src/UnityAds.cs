@@ -13,9 +13,13 @@ public class UnityAds : AdsProviderBase
 	public override void ShowVideoAd()
 	{
 		// Returns without showing when not ready or already showing, so the result handler and
-		// callback never run for this request.
+		// callback never run for this request; unless an ad is showing, the callback is dropped.
 		if(!IsVideoAdReady())
 		{
+			if(!IsBeingShown)
+			{
+				FinalizeAd = null;
+			}
 			return;
 		}
 
@@ -39,8 +43,8 @@ public class UnityAds : AdsProviderBase
 
 	private void HandleShowResult(ShowResult result)
 	{
-		// The flag is cleared for every result, yet the callback runs only on Finished; on Skipped
-		// or Failed FinalizeAd stays stored for the next finished ad.
+		// The flag is cleared for every result; the callback runs only on Finished and is dropped
+		// on Skipped or Failed, so a later ad cannot run it.
 		IsBeingShown = false;
 
 		switch (result)
@@ -49,8 +53,10 @@ public class UnityAds : AdsProviderBase
 				OnFinalizeAd();
 				break;
 			case ShowResult.Skipped:
+				FinalizeAd = null;
 				break;
 			case ShowResult.Failed:
+				FinalizeAd = null;
 				break;
 		}
 	}

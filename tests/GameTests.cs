@@ -188,20 +188,28 @@ public class GameTests
 		(Advertisement.Ready, Advertisement.Result, Advertisement.Shown) = (false, ShowResult.Finished, 0);
 		ads.ShowVideoAd();
 		Advertisement.Ready = true;
+		ads.ShowVideoAd();
+		Assert.Equal((1, 0), (Advertisement.Shown, runs));
+		ads.FinalizeAd = () => runs++;
 		foreach (var result in new[] { ShowResult.Skipped, ShowResult.Failed })
 		{
 			Advertisement.Result = result;
 			ads.ShowVideoAd();
 		}
-		Assert.Equal((2, 0), (Advertisement.Shown, runs));
 		Advertisement.Result = ShowResult.Finished;
 		ads.ShowVideoAd();
-		Assert.Equal((3, 1), (Advertisement.Shown, runs));
+		Assert.Equal((4, 0), (Advertisement.Shown, runs));
+		ads.FinalizeAd = () => runs++;
+		ads.ShowVideoAd();
+		Assert.Equal((5, 1), (Advertisement.Shown, runs));
 		Advertisement.Result = null;
+		ads.FinalizeAd = () => runs++;
 		ads.ShowVideoAd();
 		ads.ShowVideoAd();
-		Assert.Equal(4, Advertisement.Shown);
+		Assert.Equal(6, Advertisement.Shown);
 		Assert.False(ads.IsVideoAdReady());
+		typeof(UnityAds).GetMethod("HandleShowResult", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ads, new object[] { ShowResult.Finished });
+		Assert.Equal(2, runs);
 		Advertisement.Result = ShowResult.Finished;
 	}
 
