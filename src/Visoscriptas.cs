@@ -123,6 +123,11 @@ public class Visoscriptas : MonoBehaviour {
         }
 		RemoteSettings.Updated += HandleRemoteUpdate;
     }
+
+    void OnDestroy()
+    {
+        RemoteSettings.Updated -= HandleRemoteUpdate;
+    }
     void sukurkplyta()
     {
         // Loops until a different column from the previous tile is drawn, so two consecutive tiles

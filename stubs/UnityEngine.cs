@@ -142,6 +142,7 @@ namespace UnityEngine
 		{
 			build = buildScene;
 			reload = false;
+			foreach (var b in scene.SelectMany(o => o.GetComponents<MonoBehaviour>()).Where(b => b.started).ToList()) b.Call("OnDestroy");
 			scene.Clear();
 			calls.Clear();
 			build();

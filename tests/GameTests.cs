@@ -120,6 +120,8 @@ public class GameTests
 		Assert.Equal(("0", false, false, 6), (S.Taskai.text, S.Deadcanvas.activeSelf, Visoscriptas.arMires, AllTiles.Length));
 		Assert.Equal(2f, Visoscriptas.counter);
 		Assert.Equal(0, Lines("log: There will be shown video ad"));
+		Run("remote AdOn false");
+		Assert.Equal(4, output.ToString().Split('\n').Count(l => l.StartsWith("log: ")));
 	}
 
 	[Fact]
