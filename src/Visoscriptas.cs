@@ -75,7 +75,7 @@ public class Visoscriptas : MonoBehaviour {
     {
         // Speed grows 0.4 every three seconds from 7.2 until it passes 15, then is held at 15;
         // e.g. 14.8 becomes 15.2 before the clamp.
-        if(greitisvaziavimoivirsu > 15)
+        if(greitisvaziavimoivirsu >= 15)
         {
             greitisvaziavimoivirsu = 15;
         }

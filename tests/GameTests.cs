@@ -78,7 +78,7 @@ public class GameTests
 	{
 		Run("tap 0");
 		var speeds = new List<float>();
-		for (int frame = 1; frame < 61 * 30; frame++)
+		for (int frame = 1; frame < 64 * 30; frame++)
 		{
 			float y = CameraY;
 			Run($"tap {frame % 4}");
