@@ -140,7 +140,7 @@ public class Visoscriptas : MonoBehaviour {
         // Each new tile sits 127.1 above the last; starting from -192.96 the first lands at
         // -65.86.
         pozkeyY += 127.1f;
-        GameObject naujakey = Instantiate(Key) as GameObject;
+        GameObject naujakey = Instantiate(Key);
         naujakey.GetComponent<RectTransform>().anchoredPosition = new Vector3(ikspozicijos[z], pozkeyY, this.transform.position.z);
         naujakey.transform.SetParent(maincanvas.transform, false);
     }
