@@ -24,7 +24,7 @@ public class Visoscriptas : MonoBehaviour {
     public Text score;
     public Text highscore;
 
-    int z;
+    int column;
 
     public GameObject Deadcanvas;
 
@@ -132,16 +132,16 @@ public class Visoscriptas : MonoBehaviour {
     {
         // Loops until a different column from the previous tile is drawn, so two consecutive tiles
         // never share a column.
-        buvusipos = z;
-        while (z == buvusipos)
+        buvusipos = column;
+        while (column == buvusipos)
         {
-            z = Random.Range(0, 4);
+            column = Random.Range(0, 4);
         }
         // Each new tile sits 127.1 above the last; starting from -192.96 the first lands at
         // -65.86.
         pozkeyY += 127.1f;
         GameObject naujakey = Instantiate(Key);
-        naujakey.GetComponent<RectTransform>().anchoredPosition = new Vector3(ikspozicijos[z], pozkeyY, this.transform.position.z);
+        naujakey.GetComponent<RectTransform>().anchoredPosition = new Vector3(ikspozicijos[column], pozkeyY, this.transform.position.z);
         naujakey.transform.SetParent(maincanvas.transform, false);
     }
 
