@@ -116,7 +116,7 @@ public class Visoscriptas : MonoBehaviour {
         Deadcanvas.SetActive(false);
         taskusk = 0;
         arMires = false;
-        // Five tiles are created up front, the loop runs for i from 1 to 5 exclusive of 6.
+        // Five tiles are created up front.
         for(int i = 1; i < 6; i++)
         {
             sukurkplyta();
